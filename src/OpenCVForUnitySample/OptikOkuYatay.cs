@@ -493,7 +493,7 @@ namespace OpenCVForUnitySample
                             {
                                 mydata.ogrenci.toplamPuan = 100 * mydata.ogrenci.toplamDogru /
                                                             mydata.ogrenci.test.testBolumler.Bolumlerim[0]
-                                                                .bolumCevapAnahtari_A.Length;
+                                                                .bolumCevapAnahtari_A.Split(',').Length;
                                 if (mydata.ogrenci.toplamPuan < 0)
                                     mydata.ogrenci.toplamPuan = 0;
                             }

@@ -365,7 +365,7 @@ namespace OpenCVForUnitySample
                         {
                             MatOfPoint points = new MatOfPoint(approxCurve.toArray());
 
-                            Rect rects = Imgproc.boundingRect(points);
+                            OpenCVForUnity.Rect rects = Imgproc.boundingRect(points);
 
                             if (rects.width < 15 && rects.height < 15 && rects.width > 5 && rects.height > 5)
                             {
@@ -510,7 +510,7 @@ namespace OpenCVForUnitySample
                                         mydata.ogrenci = o;
                                         
                                         // Sınav Uygulama csv dosyasını okunan sınavlarda göstermek için
-                                        if (!mydata.ogrenci)
+                                        if (!mydata.Ogrenci)
                                         {
                                             if (mydata.test.testTipi == "YGS")
                                                 mydata.ygsOgrenciler.Add(o);
