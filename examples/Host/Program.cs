@@ -8,7 +8,8 @@
 // name=value sets a mydata field, a field of the screen (an InputField's text, a string) or one of
 // camera=FILE[,FILE...] (the camera's images), frames=N (frames run before the handlers),
 // name=TEXT (the screen object's name), select=FIELD (the selected object), BaseUrl=URL (NORMEVO),
-// puanlar=A,B,C,D,E,F (the student's YGS scores), out=FILE (where the texture shown is saved).
+// test=CODE (mydata.test from the test data), puanlar=A,B,C,D,E,F (the student's YGS scores),
+// out=FILE (where the texture shown is saved).
 // A handler is a public method of the screen, or click (its Button) or toggle (its Toggle).
 using System;
 using System.Collections.Generic;
@@ -83,40 +84,51 @@ public static class Program
 
         int kareler = 10;
         string cikti = tur.Name + ".png";
-        List<string> isleyiciler = new List<string>();
+        // Fields of the screen and the selection are set, and handlers invoked, in their order
+        // once the screen has started; everything else before its first frame.
+        List<string> sirali = new List<string>();
         foreach (string arg in grup.Skip(1))
         {
             int esit = arg.IndexOf('=');
-            if (esit < 0)
-            {
-                isleyiciler.Add(arg);
-                continue;
-            }
-            string ad = arg.Substring(0, esit), deger = arg.Substring(esit + 1);
-            FieldInfo alan = ekran.GetType().GetField(ad);
-            FieldInfo veri = typeof(mydata).GetField(ad);
-            if (ad == "camera") Player.CameraImages = deger.Split(',');
+            string ad = esit < 0 ? arg : arg.Substring(0, esit), deger = arg.Substring(esit + 1);
+            FieldInfo alan = tur.GetField(ad), veri = typeof(mydata).GetField(ad);
+            if (esit < 0 || ad == "select" || (alan != null && alan.FieldType == typeof(InputField))) sirali.Add(arg);
+            else if (ad == "camera") Player.CameraImages = deger.Split(',');
             else if (ad == "frames") kareler = int.Parse(deger);
             else if (ad == "out") cikti = deger;
             else if (ad == "name") go.name = deger;
             else if (ad == "BaseUrl") Setting.BaseUrl = deger;
-            else if (ad == "select") EventSystem.current.SetSelectedGameObject(((Component)alan.GetValue(ekran)).gameObject);
+            else if (ad == "test") mydata.test = new DatabaseManager().TestGetir2(deger);
             else if (ad == "puanlar") mydata.ogrenci = new OgrenciClass { test = new Test { ygsPuanlar = deger.Split(',').Select(double.Parse).ToArray() } };
-            else if (alan != null && alan.FieldType == typeof(InputField)) ((InputField)alan.GetValue(ekran)).text = deger;
-            else if (alan != null && alan.FieldType == typeof(string)) alan.SetValue(ekran, deger);
+            else if (alan != null) alan.SetValue(ekran, deger);
             else if (veri != null) veri.SetValue(null, Convert.ChangeType(deger, veri.FieldType, CultureInfo.InvariantCulture));
             else Console.WriteLine("unknown setting " + ad);
         }
 
         Player.RunFrames(kareler);
         Player.Settle();
-        foreach (string isleyici in isleyiciler)
+        foreach (string arg in sirali)
         {
-            Console.WriteLine("> " + isleyici);
-            if (isleyici == "click") go.GetComponent<Button>().onClick.Invoke();
-            else if (isleyici == "toggle") go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
-            else tur.GetMethod(isleyici, Type.EmptyTypes).Invoke(ekran, null);
-            Player.Settle();
+            int esit = arg.IndexOf('=');
+            if (arg.StartsWith("select="))
+            {
+                Component secilen = (Component)tur.GetField(arg.Substring(esit + 1)).GetValue(ekran);
+                EventSystem.current.SetSelectedGameObject(secilen.gameObject);
+            }
+            else if (esit > 0)
+            {
+                ((InputField)tur.GetField(arg.Substring(0, esit)).GetValue(ekran)).text = arg.Substring(esit + 1);
+            }
+            else
+            {
+                Console.WriteLine("> " + arg);
+                string sahne = Player.SceneRequested;
+                if (arg == "click") go.GetComponent<Button>().onClick.Invoke();
+                else if (arg == "toggle") go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
+                else tur.GetMethod(arg, Type.EmptyTypes).Invoke(ekran, null);
+                Player.Settle();
+                if (Player.SceneRequested != sahne) Console.WriteLine("  scene asked for: " + Player.SceneRequested);
+            }
         }
         Yaz(ekran, go, cikti);
     }
