@@ -13,6 +13,7 @@
 // A handler is a public method of the screen, or click (its Button) or toggle (its Toggle).
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -106,7 +107,7 @@ public static class Program
         }
 
         Player.RunFrames(kareler);
-        Player.Settle();
+        Yerles();
         foreach (string arg in sirali)
         {
             int esit = arg.IndexOf('=');
@@ -126,11 +127,23 @@ public static class Program
                 if (arg == "click") go.GetComponent<Button>().onClick.Invoke();
                 else if (arg == "toggle") go.GetComponent<Toggle>().isOn = !go.GetComponent<Toggle>().isOn;
                 else tur.GetMethod(arg, Type.EmptyTypes).Invoke(ekran, null);
-                Player.Settle();
+                Yerles();
                 if (Player.SceneRequested != sahne) Console.WriteLine("  scene asked for: " + Player.SceneRequested);
             }
         }
         Yaz(ekran, go, cikti);
+    }
+
+    /// <summary>
+    /// Runs frames until no coroutine waits any more, for ten seconds at most: a camera that still
+    /// plays starts new ones on every frame.
+    /// </summary>
+    static void Yerles()
+    {
+        Stopwatch sure = Stopwatch.StartNew();
+        while (!Player.Settle(20) && sure.Elapsed.TotalSeconds < 10)
+        {
+        }
     }
 
     static GameObject Yeni(string ad)
