@@ -92,7 +92,12 @@ namespace OpenCVForUnity
             }
             double[] values = Load();
             dst.Create(nRows, nCols, matType);
-            dst.Store(values);
+            // The values already fit the type, so they are copied as they are.
+            int rowLength = nCols * Channels;
+            for (int r = 0; r < nRows; r++)
+            {
+                Array.Copy(values, r * rowLength, dst.data, dst.offset + r * dst.step, rowLength);
+            }
         }
 
         /// <summary>A view onto the pixels inside roi: writes through it change this Mat.</summary>
