@@ -42,8 +42,6 @@ public class getmepdf : MonoBehaviour
         buton.alpha = 0;
         buton.blocksRaycasts = false;
         StartCoroutine(sendit());
-        buton.alpha = 1;
-        buton.blocksRaycasts = true;
     }
     public void openPDfOgr()
     {

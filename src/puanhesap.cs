@@ -103,7 +103,7 @@ public class puanhesap : MonoBehaviour
                 this.tn.text = turkce.ToString("F2");
             }
         }
-        catch (UnityException ex)
+        catch (Exception ex)
         {
             Debug.Log(ex.ToString());
             turkce = 0;
@@ -128,7 +128,7 @@ public class puanhesap : MonoBehaviour
                 this.sn.text = sosyal.ToString("F2");
             }
         }
-        catch (UnityException ex)
+        catch (Exception ex)
         {
             Debug.Log(ex.ToString());
             sosyal = 0;
@@ -154,7 +154,7 @@ public class puanhesap : MonoBehaviour
             }
 
         }
-        catch (UnityException ex)
+        catch (Exception ex)
         {
             Debug.Log(ex.ToString());
             matematik = 0;
@@ -179,7 +179,7 @@ public class puanhesap : MonoBehaviour
             }
 
         }
-        catch (UnityException ex)
+        catch (Exception ex)
         {
             Debug.Log(ex.ToString());
             fen = 0;

@@ -27,7 +27,7 @@ public class yayinitem : MonoBehaviour
                 {
                     id = int.Parse(transform.name);
                 }
-                catch (UnityException)
+                catch (System.Exception)
                 {
                 }
             }

@@ -72,9 +72,13 @@ public class OptikOkuYatayTests : Ortam
     public void AnahtarIsaretleriOlmayanKagitOkunmaz()
     {
         OptikOkuYatay ekran = Tara(HepsiDogru, anahtar: false);
+        int dokular = Player.LiveTextures;
+        Player.RunFrames(2);
 
         Assert.Null(mydata.test);
         Assert.Equal(240, ((Texture2D)ekran.GetComponent<Renderer>().material.mainTexture).height);
+        // The corners are found on every frame; the texture made for them replaces the last one.
+        Assert.Equal(dokular, Player.LiveTextures);
     }
 
     [Fact]

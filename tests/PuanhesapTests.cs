@@ -31,6 +31,8 @@ public class PuanhesapTests : Ortam
         Assert.Equal("Girilen verilerde  hata var!", Hesapla(("md", "35"), ("my", "6")).txtsonuc.text);
         Assert.Equal("Girilen verilerde  hata var!", Hesapla(("sd", "15"), ("sy", "6")).txtsonuc.text);
         Assert.Equal("500.00", Hesapla(("tn", "40"), ("sn", "20"), ("mn", "40"), ("fn", "20")).txtsonuc.text);
+        // A field that is not a number counts its subject as 0.
+        Assert.Equal("133.33", Hesapla(("td", "on"), ("sd", "10")).txtsonuc.text);
 
         puanhesap ekran = Hesapla(("td", "5"));
         ekran.degerleri_sifirla();

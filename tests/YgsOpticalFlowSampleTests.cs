@@ -11,7 +11,7 @@ public class YgsOpticalFlowSampleTests : Ortam
     /// Test number 12, student number 34, and the marks of each section of test 12, questions
     /// separated by commas.
     /// </summary>
-    internal static YgsOpticalFlowSample Tara(string turkce, string sosyal, string fen, string matematik, string testNo = "1,2", int kareler = 3)
+    internal static YgsOpticalFlowSample Tara(string turkce, string sosyal, string fen, string matematik, string testNo = "1,2", int kareler = 3, bool anahtar = true)
     {
         List<(int, int)> dolu = new List<(int, int)>();
         dolu.AddRange(Kagit.Alan(10, 3, "0123456789", testNo));
@@ -20,7 +20,7 @@ public class YgsOpticalFlowSampleTests : Ortam
         dolu.AddRange(Kagit.Alan(0, 8, "ABCDE", sosyal));
         dolu.AddRange(Kagit.Alan(5, 0, "ABCDE", fen));
         dolu.AddRange(Kagit.Alan(5, 6, "ABCDE", matematik));
-        Player.CameraImages = new[] { Kagit.Ygs("ygs", dolu) };
+        Player.CameraImages = new[] { Kagit.Ygs("ygs", dolu, anahtar) };
         YgsOpticalFlowSample ekran = Ekran<YgsOpticalFlowSample>();
         Player.RunFrames(kareler);
         return ekran;
@@ -64,6 +64,19 @@ public class YgsOpticalFlowSampleTests : Ortam
 
         Player.RunFrame();
         Assert.Single(mydata.ygsOgrenciler);
+    }
+
+    [Fact]
+    public void AnahtarIsaretleriOlmayanFormOkunmaz()
+    {
+        Tara("C,B,A", "A,B,A", "A,A,D", "A,B,C", anahtar: false);
+        int dokular = Player.LiveTextures;
+        Player.RunFrames(2);
+
+        Assert.Null(mydata.test);
+        Assert.Empty(mydata.ygsOgrenciler);
+        // The textures made for the corners on each frame are not kept.
+        Assert.Equal(dokular, Player.LiveTextures);
     }
 
     [Fact]

@@ -397,6 +397,7 @@ namespace OpenCVForUnitySample
 
                 if (p1Point != null && p2Point != null && p3Point != null && p4Point != null)
                 {
+                    Destroy(resultImage);
                   resultImage = new Texture2D(rgbaMat.cols(), rgbaMat.rows(), TextureFormat.RGBA32, false);
 
                     Mat Output = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
@@ -528,7 +529,7 @@ namespace OpenCVForUnitySample
 
                             Texture2D optikTexture = new Texture2D(optikWidth, optikHeight, TextureFormat.RGBA32, false);
                             mydata.ogrenci.optik = optikTexture;
-                            Utils.matToTexture2D(Output, optikTexture, colors);
+                            Utils.matToTexture2D(Output, optikTexture);
 
                             // etiket is "x|y|w|h|flag" in straightened-sheet pixels. The rectangle
                             // must lie inside 320×224 or submat throws.
@@ -582,13 +583,19 @@ namespace OpenCVForUnitySample
                             OnDisable();
                             secOK = false;
                             Texture2D optikTexture = new Texture2D(optikWidth, optikHeight, TextureFormat.RGBA32, false);
-                            Utils.matToTexture2D(Output, optikTexture, colors);
+                            Utils.matToTexture2D(Output, optikTexture);
 
                             gameObject.GetComponent<Renderer>().material.mainTexture = optikTexture;
                             mText.text = "Teste ait cevap anahtarı bulunamadı!\nLütfen uygulamayı güncelleyiniz.";
                         }
                     }
 
+
+                    Output.Dispose();
+                    OutputNarrow.Dispose();
+                    imageSource.Dispose();
+                    imageTarget.Dispose();
+                    perspectiveTransform.Dispose();
 
                     // All points are cleared after every frame, so the four marks must be found in
                     // the same frame. A mark seen in an earlier frame is never combined with

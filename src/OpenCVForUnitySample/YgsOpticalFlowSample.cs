@@ -407,6 +407,7 @@ namespace OpenCVForUnitySample
 
                 if (p1Point != null && p2Point != null && p3Point != null && p4Point != null)
                 {
+                    Destroy(resultImage);
                     resultImage = new Texture2D(rgbaMat.cols(), rgbaMat.rows(), TextureFormat.RGBA32, false);
                     Mat transformedMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
                     Mat rotatedMat = new Mat(rgbaMat.height(), rgbaMat.width(), 0);
@@ -546,6 +547,13 @@ namespace OpenCVForUnitySample
                             Debug.Log(e.ToString());
                         }
                     }
+
+                    Destroy(zzz);
+                    transformedMat.Dispose();
+                    rotatedMat.Dispose();
+                    srcRectMat.Dispose();
+                    dstRectMat.Dispose();
+                    perspectiveTransform.Dispose();
                     
                     p1Point = null;
                     p2Point = null;
@@ -2038,11 +2046,11 @@ namespace OpenCVForUnitySample
             string url = string.Empty;
             if (mydata.tur == "1")
             {
-                url = "http://exam-results.example/aos-giris.php?topluogrenci&verigonder=" + veri2;
+                url = "http://exam-results.example/aos-giris.php?topluogrenci&verigonder=" + System.Uri.EscapeDataString(veri2);
             }
             else
             {
-                url = "http://exam-results.example/aos-giris.php?topluogretmen&verigonder=" + veri2;
+                url = "http://exam-results.example/aos-giris.php?topluogretmen&verigonder=" + System.Uri.EscapeDataString(veri2);
             }
 
             Debug.Log(url);

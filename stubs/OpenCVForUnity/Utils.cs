@@ -47,8 +47,8 @@ namespace OpenCVForUnity
 
         /// <summary>
         /// Copies mat into the texture, which must have mat's size. One channel becomes grey with
-        /// full alpha, three channels get full alpha. bufferColors is not needed and is left as
-        /// it is.
+        /// full alpha, three channels get full alpha. bufferColors, when given, must hold one
+        /// colour for each of mat's pixels; its contents are left as they are.
         /// </summary>
         public static void matToTexture2D(Mat mat, Texture2D texture2D, Color32[] bufferColors)
         {
@@ -57,6 +57,10 @@ namespace OpenCVForUnity
             if (texture2D.width != w || texture2D.height != h)
             {
                 throw new ArgumentException("The texture is " + texture2D.width + "×" + texture2D.height + " but the Mat is " + w + "×" + h + ".");
+            }
+            if (bufferColors != null && bufferColors.Length != w * h)
+            {
+                throw new ArgumentException("The buffer holds " + bufferColors.Length + " colours for a " + w + "×" + h + " Mat.");
             }
             int ch = mat.Channels;
             if (ch == 2)

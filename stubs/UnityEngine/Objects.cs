@@ -8,6 +8,21 @@ namespace UnityEngine
     public class Object
     {
         string objectName;
+        bool destroyed;
+
+        // Frees the object at once. A destroyed texture no longer counts in Player.LiveTextures.
+        public static void Destroy(Object obj)
+        {
+            if (obj == null || obj.destroyed)
+            {
+                return;
+            }
+            obj.destroyed = true;
+            if (obj is Texture2D)
+            {
+                Player.LiveTextures--;
+            }
+        }
 
         public virtual string name
         {

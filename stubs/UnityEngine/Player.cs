@@ -23,6 +23,8 @@ namespace UnityEngine
         public static List<string> OpenedUrls = new List<string>();
         public static List<string> SoundsPlayed = new List<string>();
         public static int Vibrations;
+        // Textures made and not yet destroyed.
+        public static int LiveTextures;
         public static string[] CameraImages = new string[0];
         public static string PersistentDataPath = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
 

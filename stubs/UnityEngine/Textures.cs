@@ -27,6 +27,7 @@ namespace UnityEngine
             w = width;
             h = height;
             pixels = new Color32[width * height];
+            Player.LiveTextures++;
         }
 
         public override int width
