@@ -326,10 +326,10 @@ namespace OpenCVForUnitySample
 
                     int maxValue = 255;
                     int blockSize = 61; int meanOffset = 20;
-                    // Method 0 is mean-adaptive and type 1 is inverse binary. A pixel becomes 255
-                    // when it is at least meanOffset darker than the mean of its 61×61
-                    // neighbourhood, so dark ink turns white. blockSize must stay odd and above 1.
-                    Imgproc.adaptiveThreshold(matOpFlowThis, matOpFlowThis, maxValue, 0, 1, blockSize, meanOffset);
+                    // A pixel becomes 255 when it is at least meanOffset darker than the mean of
+                    // its 61×61 neighbourhood, so dark ink turns white. blockSize must stay odd and
+                    // above 1.
+                    Imgproc.adaptiveThreshold(matOpFlowThis, matOpFlowThis, maxValue, Imgproc.ADAPTIVE_THRESH_MEAN_C, Imgproc.THRESH_BINARY_INV, blockSize, meanOffset);
                     Imgproc.Canny(matOpFlowThis, matOpFlowThis, 200, 300, 3, false);
 
                     List<MatOfPoint> Contours = new List<MatOfPoint>();
@@ -400,8 +400,8 @@ namespace OpenCVForUnitySample
                     Destroy(resultImage);
                   resultImage = new Texture2D(rgbaMat.cols(), rgbaMat.rows(), TextureFormat.RGBA32, false);
 
-                    Mat Output = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
-                    Mat OutputNarrow = new Mat(rgbaMat.height(), rgbaMat.width(), 0);
+                    Mat Output = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
+                    Mat OutputNarrow = new Mat(rgbaMat.height(), rgbaMat.width(), CvType.CV_8UC1);
 
                     List<Point> Points = new List<Point>();
 
@@ -638,7 +638,7 @@ namespace OpenCVForUnitySample
             int secimSayisi = 0;
 
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             // copyTo reallocates ansMat to outputMat's size and type, so the dimensions given to
             // the constructor have no effect.
             outputMat.copyTo(ansMat);
@@ -646,7 +646,7 @@ namespace OpenCVForUnitySample
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
             int maxValue = 255;
             int blockSize = 61; int meanOffset = 10;
-            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, 0, 1, blockSize, meanOffset);
+            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, Imgproc.ADAPTIVE_THRESH_MEAN_C, Imgproc.THRESH_BINARY_INV, blockSize, meanOffset);
 
             // These are three fixed check marks on the straightened sheet: middle of the left
             // edge, middle of the right edge and bottom centre. The int casts truncate them to
@@ -657,7 +657,7 @@ namespace OpenCVForUnitySample
             pList[2] = new Point(160, 218.5);
             int sayici = 0;
 
-            for (int i = 0; i < 3; ++i)
+            for (int i = 0; i < pList.Length; ++i)
             {
                 int x = (int)pList[i].x;
                 int y = (int)pList[i].y;
@@ -736,14 +736,14 @@ namespace OpenCVForUnitySample
         IEnumerator TESTNOOKU_Frs(Mat outputMat)
         {
             string sonuc = string.Empty;
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
             Imgproc.GaussianBlur(ansMat, ansMat, new Size(5, 5), 0, 0);
             int maxValue = 255;
             int blockSize = 61; int meanOffset = 10;
-            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, 0, 1, blockSize, meanOffset);
+            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, Imgproc.ADAPTIVE_THRESH_MEAN_C, Imgproc.THRESH_BINARY_INV, blockSize, meanOffset);
 
             int soruSayim = 2;
             int secenekSayim = 8;
@@ -831,16 +831,16 @@ namespace OpenCVForUnitySample
             string KitapcikTuru = string.Empty;
             char[] charArray = "ABCDE".ToCharArray();
 
-            Mat ansMat = new Mat(outputMat.width(), outputMat.height(), 0);
+            Mat ansMat = new Mat(outputMat.width(), outputMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
             Imgproc.GaussianBlur(ansMat, ansMat, new Size(5, 5), 0, 0);
             int maxValue = 255;
             int blockSize = 61; int meanOffset = 10;
-            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, 0, 1, blockSize, meanOffset);
+            Imgproc.adaptiveThreshold(ansMat, ansMat, maxValue, Imgproc.ADAPTIVE_THRESH_MEAN_C, Imgproc.THRESH_BINARY_INV, blockSize, meanOffset);
             // There is one question per comma-separated entry in key A. The number of options
-            // comes from the first field: its height when ALAN_MODE is 0, otherwise its width.
+            // comes from the first field: its height when ALAN_MODE is NORMAL, otherwise its width.
             int soruSayim = tempSplit.Length;
             int soruSayimCount = 0;
             int secenekSayim =4;
@@ -852,7 +852,7 @@ namespace OpenCVForUnitySample
             int alanX = a.X1;
             int alanY = a.Y1;
 
-                if (a.ALAN_MODE == 0)
+                if (a.ALAN_MODE == Alan.ALANMODE.NORMAL)
                     secenekSayim = (a.Y2 - a.Y1) + 1;
                 else
                     secenekSayim = (a.X2 - a.X1) + 1;

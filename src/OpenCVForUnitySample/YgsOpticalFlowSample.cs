@@ -409,8 +409,8 @@ namespace OpenCVForUnitySample
                 {
                     Destroy(resultImage);
                     resultImage = new Texture2D(rgbaMat.cols(), rgbaMat.rows(), TextureFormat.RGBA32, false);
-                    Mat transformedMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
-                    Mat rotatedMat = new Mat(rgbaMat.height(), rgbaMat.width(), 0);
+                    Mat transformedMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
+                    Mat rotatedMat = new Mat(rgbaMat.height(), rgbaMat.width(), CvType.CV_8UC1);
 
                     List<Point> srcRectPoints = new List<Point>();
                     srcRectPoints.Add(p1Point);
@@ -617,7 +617,7 @@ namespace OpenCVForUnitySample
             int secimSayisi = 0;
             int sayici = 0;
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -699,7 +699,7 @@ namespace OpenCVForUnitySample
             int secimSayisi = 0;
             int sayici = 0;
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -776,7 +776,7 @@ namespace OpenCVForUnitySample
         {
             string sonuc = string.Empty;
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -900,7 +900,7 @@ namespace OpenCVForUnitySample
         {
             string sonuc = string.Empty;
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -1030,10 +1030,10 @@ namespace OpenCVForUnitySample
             Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
             outputMat.copyTo(mCopy);
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat2);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -1161,10 +1161,10 @@ namespace OpenCVForUnitySample
             Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
             outputMat.copyTo(mCopy);
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat2);
 
 
@@ -1290,10 +1290,10 @@ namespace OpenCVForUnitySample
             string sonuc = string.Empty;
             Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
             outputMat.copyTo(mCopy);
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat2);
 
 
@@ -1424,10 +1424,10 @@ namespace OpenCVForUnitySample
             Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
             outputMat.copyTo(mCopy);
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat2);
 
 
@@ -1758,10 +1758,10 @@ namespace OpenCVForUnitySample
             Mat m = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
             outputMat.copyTo(m);
 
-            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
 
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), 0);
+            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat2);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
