@@ -807,10 +807,10 @@ namespace OpenCVForUnitySample
                 }
 
                 int k = 0; // for döngülerimi saydığım alan (kolon)
-                double i = 218.60000610351562;
+                double i = 218.6f;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 27.01300048828125;
+                double j = 27.013f;
                 for (int n = 0; n < soruSayim; n++)
                 {
                     List<Point> qPoints = new List<Point>();
@@ -931,10 +931,10 @@ namespace OpenCVForUnitySample
                 }
 
                 int k = 0; // for döngülerimi saydığım alan (kolon)
-                double i = 217.697998046875;
+                double i = 217.698f;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 34.8380012512207;
+                double j = 34.838f;
 
                 Debug.Log("soru sayısı:" + soruSayim);
                 for (int n = 0; n < soruSayim; n++)
@@ -1068,7 +1068,7 @@ namespace OpenCVForUnitySample
                 double i = 225.3;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 24.450000762939453;
+                double j = 24.45f;
 
                 for (int n = 0; n < soruSayim; n++)
                 {
@@ -1196,10 +1196,10 @@ namespace OpenCVForUnitySample
                 }
 
                 int k = 0; // for döngülerimi saydığım alan (kolon)
-                double i = 228.60000610351562;
+                double i = 228.6f;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 22.01300048828125;
+                double j = 22.013f;
 
                 for (int n = 0; n < soruSayim; n++)
                 {
@@ -1328,7 +1328,7 @@ namespace OpenCVForUnitySample
                 double i = 226.5;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 16.200000762939453;
+                double j = 16.2f;
 
                 for (int n = 0; n < soruSayim; n++)
                 {
@@ -1462,7 +1462,7 @@ namespace OpenCVForUnitySample
                 double i = 232.9;
                 List<int> qSayim = new List<int>(); // bir soruyu işaretlediysek bu sayıya karakterler alanı oradan alıp soru oluşturdum
                 int sayici = 0;
-                double j = 20.799999237060547;
+                double j = 20.8f;
 
                 for (int n = 0; n < soruSayim; n++)
                 {
@@ -1777,10 +1777,10 @@ namespace OpenCVForUnitySample
             char[] ogrenciCevaplari = new char[40];
 
             int kolon = 0;
-            double i = 228.60000610351562;
+            double i = 228.6f;
             int secilen = 0;
             int sayici = 0;
-            double j = 22.01300048828125;
+            double j = 22.013f;
             List<Point> qPoints = new List<Point>();
 
             soruSayisi = 32;
