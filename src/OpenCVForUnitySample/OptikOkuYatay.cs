@@ -102,7 +102,6 @@ namespace OpenCVForUnitySample
                 cvListe.blocksRaycasts = true;
                 cvPuan.blocksRaycasts = false;
             }
-            DatabaseManager dm = new DatabaseManager();
             Application.targetFrameRate = 32;
             StartCoroutine(init());
         }
@@ -153,8 +152,8 @@ namespace OpenCVForUnitySample
             Debug.Log("width " + webCamTexture.width + " height " + webCamTexture.height + " fps " + webCamTexture.requestedFPS);
 
             webCamTexture.Play();
-            W = ((int)webCamTexture.width);
-            H = ((int)webCamTexture.height);
+            W = webCamTexture.width;
+            H = webCamTexture.height;
 
             while (true)
             {
@@ -238,7 +237,7 @@ namespace OpenCVForUnitySample
                 // Screens exactly 800 pixels wide use a 1280:720 ratio instead of their own.
                 if (Screen.width == 800)
                 {
-                    Camera.main.orthographicSize = (width * (float)1280 / (float)720) / 2;
+                    Camera.main.orthographicSize = (width * 1280 / 720) / 2;
                 }
                 else
                 {
@@ -339,7 +338,6 @@ namespace OpenCVForUnitySample
                     {
                         MatOfPoint tpMatPoint = Contours[i];
                         MatOfPoint2f tpMatPoint2f = new MatOfPoint2f(tpMatPoint.toArray());
-                        int iNumCorners = (int)tpMatPoint.total();
                         MatOfPoint2f tpApproPoint2f = new MatOfPoint2f();
                         Imgproc.approxPolyDP(tpMatPoint2f, tpApproPoint2f, 3, true);
 
@@ -401,7 +399,6 @@ namespace OpenCVForUnitySample
                   resultImage = new Texture2D(rgbaMat.cols(), rgbaMat.rows(), TextureFormat.RGBA32, false);
 
                     Mat Output = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-                    Mat OutputNarrow = new Mat(rgbaMat.height(), rgbaMat.width(), CvType.CV_8UC1);
 
                     List<Point> Points = new List<Point>();
 
@@ -549,7 +546,7 @@ namespace OpenCVForUnitySample
                                 
                                 etiketTexture.Apply();
 
-                                imgIsim.sprite = Sprite.Create(etiketTexture, new UnityEngine.Rect(0f, 0f, (float)etiketTexture.width, (float)etiketTexture.height), new Vector2(0.5f, 0.5f));
+                                imgIsim.sprite = Sprite.Create(etiketTexture, new UnityEngine.Rect(0f, 0f, etiketTexture.width, etiketTexture.height), new Vector2(0.5f, 0.5f));
                                 mydata.ogrenci.isim = etiketTexture;
                             }
                             else
@@ -558,7 +555,7 @@ namespace OpenCVForUnitySample
                                 Utils.matToTexture2D(rectCrop, etiketTexture);
                                 etiketTexture.Apply();
                                 
-                                imgIsim.sprite = Sprite.Create(etiketTexture, new UnityEngine.Rect(0f, 0f, (float)etiketTexture.width, (float)etiketTexture.height), new Vector2(0.5f, 0.5f));
+                                imgIsim.sprite = Sprite.Create(etiketTexture, new UnityEngine.Rect(0f, 0f, etiketTexture.width, etiketTexture.height), new Vector2(0.5f, 0.5f));
                                 mydata.ogrenci.isim = etiketTexture;
                             }
 
@@ -592,7 +589,6 @@ namespace OpenCVForUnitySample
 
 
                     Output.Dispose();
-                    OutputNarrow.Dispose();
                     imageSource.Dispose();
                     imageTarget.Dispose();
                     perspectiveTransform.Dispose();
@@ -626,9 +622,6 @@ namespace OpenCVForUnitySample
         IEnumerator KeyPoints_Frs(Mat outputMat, string sayi)
         {
             bool detected = true;
-
-            Mat outputCropped = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(outputCropped);
 
             
 
@@ -700,7 +693,7 @@ namespace OpenCVForUnitySample
                 // makes secOK false.
                 if (sayici > 3)
                 {
-                    cevap = (int)i;
+                    cevap = i;
                     secimSayisi++;
                 }
                 else
@@ -751,8 +744,6 @@ namespace OpenCVForUnitySample
 
             for (var j = 0; j < soruSayim; j++)
             {
-                List<Point> ansPoint = new List<Point>();
-
                 for (var i = 0; i < secenekSayim; i++)
                 {
 
@@ -828,7 +819,6 @@ namespace OpenCVForUnitySample
             int sayiciSecurity = 0;
             string[] tempSplit = mydata.test.testBolumler.Bolumlerim[0].bolumCevapAnahtari_A.Split(',');
             string OgrenciCevaplari = string.Empty;
-            string KitapcikTuru = string.Empty;
             char[] charArray = "ABCDE".ToCharArray();
 
             Mat ansMat = new Mat(outputMat.width(), outputMat.height(), CvType.CV_8UC1);
@@ -849,8 +839,6 @@ namespace OpenCVForUnitySample
                 // charArray gives the letter for each option index. It must have at least
                 // secenekSayim characters, or marking the last options indexes past its end.
                 charArray = a.KARAKTER.ToCharArray();
-            int alanX = a.X1;
-            int alanY = a.Y1;
 
                 if (a.ALAN_MODE == Alan.ALANMODE.NORMAL)
                     secenekSayim = (a.Y2 - a.Y1) + 1;

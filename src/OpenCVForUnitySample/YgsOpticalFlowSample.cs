@@ -58,8 +58,6 @@ namespace OpenCVForUnitySample
                 cvPuan.alpha = 0f;
             }
 
-            DatabaseManager dbManager = new DatabaseManager();           
-            
             Application.targetFrameRate = 20;
            
             StartCoroutine(init());
@@ -355,7 +353,6 @@ namespace OpenCVForUnitySample
                     {
                         MatOfPoint contour = contours[i];
                         MatOfPoint2f contour2f = new MatOfPoint2f(contour.toArray());
-                        int vtc = (int)contour.total();
 
                         MatOfPoint2f approxCurve = new MatOfPoint2f();
                         Imgproc.approxPolyDP(contour2f, approxCurve, 3.0, true);
@@ -441,9 +438,6 @@ namespace OpenCVForUnitySample
 
                     StartCoroutine(KeyPoints_Frs(transformedMat, "11540"));
                     Debug.Log("securi:" + secOK.ToString());
-
-                    Texture2D zzz = new Texture2D(width, height, TextureFormat.RGBA32, false);
-                    Color32[] c3 = new Color32[transformedMat.width() * transformedMat.height()];
 
                     if (secOK)
                     {
@@ -548,7 +542,6 @@ namespace OpenCVForUnitySample
                         }
                     }
 
-                    Destroy(zzz);
                     transformedMat.Dispose();
                     rotatedMat.Dispose();
                     srcRectMat.Dispose();
@@ -606,9 +599,6 @@ namespace OpenCVForUnitySample
         private IEnumerator KeyPoints(Mat outputMat, string sayi)
         {
             bool detected = true;
-
-            Mat m = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(m);
 
             int kolonBaslangic = 0;
             int cevap = 0;
@@ -690,8 +680,6 @@ namespace OpenCVForUnitySample
         private IEnumerator KeyPoints_Frs(Mat outputMat, string sayi)
         {
             bool detected = true;
-            Mat m = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(m);
             int kolonBaslangic = 0;
             int cevap = 0;
             List<Point> ansPoint = new List<Point>();
@@ -1027,14 +1015,8 @@ namespace OpenCVForUnitySample
         {
             string sonuc = string.Empty;
 
-            Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(mCopy);
-
             Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
-
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-            outputMat.copyTo(ansMat2);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
             Imgproc.GaussianBlur(ansMat, ansMat, new Size(5, 5), 0);
@@ -1158,14 +1140,8 @@ namespace OpenCVForUnitySample
         {
             string sonuc = string.Empty;
 
-            Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(mCopy);
-
             Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
-
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-            outputMat.copyTo(ansMat2);
 
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -1288,13 +1264,8 @@ namespace OpenCVForUnitySample
         private IEnumerator Answers5(Mat outputMat, FMT alanlar)
         {
             string sonuc = string.Empty;
-            Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(mCopy);
             Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
-
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-            outputMat.copyTo(ansMat2);
 
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -1421,14 +1392,8 @@ namespace OpenCVForUnitySample
         {
             string sonuc = string.Empty;
 
-            Mat mCopy = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(mCopy);
-
             Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
-
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-            outputMat.copyTo(ansMat2);
 
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
@@ -1755,14 +1720,8 @@ namespace OpenCVForUnitySample
             int yanlis = 0;
             int bos = 0;
 
-            Mat m = new Mat(outputMat.height(), outputMat.width(), CvType.CV_8UC4);
-            outputMat.copyTo(m);
-
             Mat ansMat = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
             outputMat.copyTo(ansMat);
-
-            Mat ansMat2 = new Mat(rgbaMat.width(), rgbaMat.height(), CvType.CV_8UC1);
-            outputMat.copyTo(ansMat2);
 
             Imgproc.cvtColor(ansMat, ansMat, Imgproc.COLOR_RGBA2GRAY);
             Imgproc.GaussianBlur(ansMat, ansMat, new Size(5, 5), 0);
