@@ -73,7 +73,7 @@ public class vcore : MonoBehaviour
         }
         else
         {
-            StartCoroutine(Start2());
+            StartCoroutine(mesajGonder());
         }
     }
 
@@ -83,7 +83,7 @@ public class vcore : MonoBehaviour
     }
 
 
-    IEnumerator Start2()
+    IEnumerator mesajGonder()
     {
 
         // Spaces in the note become underscores before URL escaping.

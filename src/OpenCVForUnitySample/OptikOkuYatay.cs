@@ -476,11 +476,11 @@ namespace OpenCVForUnitySample
                             // The key entries and the read letters are split one per question. A
                             // blank becomes " " and a multiple mark becomes "*".
                             mydata.cevaplar = mydata.test.testBolumler.Bolumlerim[0].bolumCevapAnahtari_A.Split(',');
-                            char[] aa = mydata.test.testBolumler.Bolumlerim[0].bolumOgrenciCevaplari.ToCharArray();
-                            mydata.OgrCevaplar = new string[aa.Length];
-                            for (int mm = 0; mm < aa.Length; mm++)
+                            char[] charArray = mydata.test.testBolumler.Bolumlerim[0].bolumOgrenciCevaplari.ToCharArray();
+                            mydata.OgrCevaplar = new string[charArray.Length];
+                            for (int i = 0; i < charArray.Length; i++)
                             {
-                                mydata.OgrCevaplar[mm] = aa[mm].ToString();
+                                mydata.OgrCevaplar[i] = charArray[i].ToString();
                             }
                             mydata.ogrenci.toplamDogru = mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumDogru;
                             mydata.ogrenci.toplamYanlis = mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumYanlis;
@@ -814,9 +814,9 @@ namespace OpenCVForUnitySample
 
         IEnumerator CEVAPOKU_Frs(Mat outputMat)
         {
-            int sayiciKareler = 0;
-            int sayiciData = 0;
-            int sayiciSecurity = 0;
+            int dogruSayisi = 0;
+            int yanlisSayisi = 0;
+            int bosSayisi = 0;
             string[] tempSplit = mydata.test.testBolumler.Bolumlerim[0].bolumCevapAnahtari_A.Split(',');
             string OgrenciCevaplari = string.Empty;
             char[] charArray = "ABCDE".ToCharArray();
@@ -929,7 +929,7 @@ namespace OpenCVForUnitySample
                 if (ansPoint.Count == 0)
                 {
                     OgrenciCevaplari += " ";
-                    sayiciSecurity = sayiciSecurity + 1;
+                    bosSayisi = bosSayisi + 1;
                 }
                 else if (ansPoint.Count == 1)
                 {
@@ -938,7 +938,7 @@ namespace OpenCVForUnitySample
                     if (charArray[ansInt[0]].ToString() == tempSplit[j])
                     {
 
-                        sayiciKareler = sayiciKareler + 1;
+                        dogruSayisi = dogruSayisi + 1;
                         
                         // These marks are drawn on the caller's Output, which later becomes the
                         // displayed optikTexture. Green means correct and red means wrong.
@@ -946,7 +946,7 @@ namespace OpenCVForUnitySample
                     }
                     else
                     {
-                        sayiciData = sayiciData + 1;
+                        yanlisSayisi = yanlisSayisi + 1;
 
                         Imgproc.rectangle(outputMat, ansPoint[0], new Point(ansPoint[0].x + 1, ansPoint[0].y + 1), new Scalar(255, 0, 0, 255), 5);
                     }
@@ -955,7 +955,7 @@ namespace OpenCVForUnitySample
                 {
                     // Several marks on one question count as wrong, not blank, and all of them are
                     // shown in red.
-                    sayiciData = sayiciData + 1;
+                    yanlisSayisi = yanlisSayisi + 1;
                     OgrenciCevaplari += "*";
                     foreach (var p in ansPoint)
                     {
@@ -967,14 +967,14 @@ namespace OpenCVForUnitySample
                 ansPoint.Clear();
                 ansInt.Clear();
             }
-            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumDogru = sayiciKareler;
-            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumYanlis = sayiciData;
-            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumBos = sayiciSecurity;
+            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumDogru = dogruSayisi;
+            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumYanlis = yanlisSayisi;
+            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumBos = bosSayisi;
             // Net equals the number correct; wrong answers take nothing off.
-            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumNet = sayiciKareler;
+            mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumNet = dogruSayisi;
             mydata.ogrenci.test.testBolumler.Bolumlerim[0].bolumOgrenciCevaplari = OgrenciCevaplari;
             
-            ogrenciSonuc.text = "\nDoğru: " + sayiciKareler + "  -  Yanlış: " + sayiciData + "  -  Boş: " + sayiciSecurity;
+            ogrenciSonuc.text = "\nDoğru: " + dogruSayisi + "  -  Yanlış: " + yanlisSayisi + "  -  Boş: " + bosSayisi;
             Debug.Log(ogrenciSonuc.text);
 
             yield return new WaitForSeconds(0.1f);

@@ -495,11 +495,11 @@ namespace OpenCVForUnitySample
                                         gameObject.GetComponent<Renderer>().material.mainTexture = resultImage;
 
                                         OgrenciClass o = new OgrenciClass();
-                                        Texture2D zzzzz = new Texture2D(transformedMat.height(), transformedMat.width(), TextureFormat.RGBA32, false);
+                                        Texture2D optikTexture = new Texture2D(transformedMat.height(), transformedMat.width(), TextureFormat.RGBA32, false);
                                         Core.transpose(transformedMat, rotatedMat);
                                         Core.flip(rotatedMat, rotatedMat, 1);
-                                        Utils.matToTexture2D(rotatedMat, zzzzz, colors);
-                                        o.optik = zzzzz;
+                                        Utils.matToTexture2D(rotatedMat, optikTexture, colors);
+                                        o.optik = optikTexture;
                                         o.test = mydata.test;
 
                                         mydata.ogrenci = o;
