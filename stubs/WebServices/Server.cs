@@ -180,8 +180,8 @@ namespace WebServices
             return app;
         }
 
-        // The query is read raw because the caller does not escape verigonder: kinds are bare keys
-        // and the answers may hold '*' or (percent-encoded) spaces. '+' is kept as it is.
+        // The query is read raw: the kinds are bare keys, and '+' is kept as it is rather than
+        // read as a space.
         private static IResult ExamResults(string rawQuery, string data, object fileLock)
         {
             string query = (rawQuery ?? string.Empty).TrimStart('?');
